@@ -110,7 +110,7 @@ namespace SCDVisualization.SCDModel {
             _fileName                 = scdFile;
 
             // get scdDir Path
-            int endofDir = scdFile.LastIndexOf("\\", scdFile.Length -1);
+            int endofDir = scdFile.LastIndexOf(Path.DirectorySeparatorChar, scdFile.Length -1);
             string scdFileName = scdFile.Substring(endofDir+1, scdFile.Length-(endofDir+1));
             string scdDirectory = scdFile.Substring(0, endofDir);
 
@@ -144,7 +144,7 @@ namespace SCDVisualization.SCDModel {
                 return retValue;
 
             // get Directory Path
-            int endofDir = scdFile.LastIndexOf("\\", scdFile.Length -1);
+            int endofDir = scdFile.LastIndexOf(Path.DirectorySeparatorChar, scdFile.Length -1);
             string scdFileName = scdFile.Substring(endofDir+1, scdFile.Length-(endofDir+1));
             string scdDirectory = scdFile.Substring(0, endofDir);
 
@@ -277,9 +277,9 @@ namespace SCDVisualization.SCDModel {
 			if (_isFileOpen) {
 				retVal = _scdComponentProcess.SaveSCDFile(newFileName);
 
-				if (retVal == 0 && !newFileName.Equals(ScdDir + "\\" + ScdFile)) {
+				if (retVal == 0 && !newFileName.Equals(ScdDir + Path.DirectorySeparatorChar + ScdFile)) {
 
-					int endofDir = newFileName.LastIndexOf("\\", newFileName.Length -1);
+					int endofDir = newFileName.LastIndexOf(Path.DirectorySeparatorChar, newFileName.Length -1);
 					ScdFile = newFileName.Substring(endofDir+1, newFileName.Length-(endofDir+1));
 					ScdDir  = newFileName.Substring(0, endofDir);
 				}
@@ -296,8 +296,8 @@ namespace SCDVisualization.SCDModel {
 			if (_isFileOpen) {
 				retVal = _scdComponentProcess.SavePrunedSCDFile(newFileName);
 
-				if (retVal == 0 && !newFileName.Equals(ScdDir + "\\" + ScdFile)) {
-					int endofDir = newFileName.LastIndexOf("\\", newFileName.Length -1);
+				if (retVal == 0 && !newFileName.Equals(ScdDir + Path.DirectorySeparatorChar + ScdFile)) {
+					int endofDir = newFileName.LastIndexOf(Path.DirectorySeparatorChar, newFileName.Length -1);
 					ScdFile = newFileName.Substring(endofDir+1, newFileName.Length-(endofDir+1));
 					ScdDir  = newFileName.Substring(0, endofDir);
 				}

@@ -725,7 +725,7 @@ namespace SCDVisualization.SCDModel {
 								double deltaFVT = 0;
 								foreach (CMicroCut microcut in currentProperty.PropValues) {
 									if (k == 0) {
-										deltaFVT = fvtArray[k] - fvtArray[k+1];
+										deltaFVT = fvtArray[k+1] - fvtArray[k];
 									} else {
 										deltaFVT = fvtArray[k] - fvtArray[k-1];
 									}

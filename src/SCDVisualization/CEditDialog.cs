@@ -18,8 +18,7 @@ namespace SCDVisualization {
 		private string    _name;
 		private Hashtable _savedValues;
 
-		internal PropertyGrid _propertyGrid;
-		internal ComboBox     _choiceList;
+		private ComboBox  _choiceList;
 
 		public CEditDialog(CSCDBase scdObject, string[] choices, bool isNew) {
 			_scdObject   = scdObject;
@@ -32,31 +31,31 @@ namespace SCDVisualization {
 				}
 			}
 
-			this.Text            = (isNew ? "Add " : "Edit ") + scdObject.GetType().Name.Substring(1);
-			this.Size            = new Size(420, 480);
-			this.StartPosition   = FormStartPosition.CenterParent;
+			this.Text          = (isNew ? "Add " : "Edit ") + scdObject.GetType().Name.Substring(1);
+			this.Size          = new Size(420, 480);
+			this.StartPosition = FormStartPosition.CenterParent;
 
-			_propertyGrid                = new PropertyGrid();
-			_propertyGrid.Dock           = DockStyle.Fill;
-			_propertyGrid.SelectedObject = scdObject;
+			PropertyGrid propertyGrid   = new PropertyGrid();
+			propertyGrid.Dock           = DockStyle.Fill;
+			propertyGrid.SelectedObject = scdObject;
 
 			Panel buttons  = new Panel();
 			buttons.Dock   = DockStyle.Bottom;
 			buttons.Height = 36;
-			Button okButton      = new Button();
-			okButton.Text        = "OK";
-			okButton.DialogResult = DialogResult.OK;
-			okButton.Location    = new Point(220, 6);
-			Button cancelButton  = new Button();
-			cancelButton.Text    = "Cancel";
+			Button okButton           = new Button();
+			okButton.Text             = "OK";
+			okButton.DialogResult     = DialogResult.OK;
+			okButton.Location         = new Point(220, 6);
+			Button cancelButton       = new Button();
+			cancelButton.Text         = "Cancel";
 			cancelButton.DialogResult = DialogResult.Cancel;
-			cancelButton.Location = new Point(310, 6);
+			cancelButton.Location     = new Point(310, 6);
 			buttons.Controls.Add(okButton);
 			buttons.Controls.Add(cancelButton);
 			this.AcceptButton = okButton;
 			this.CancelButton = cancelButton;
 
-			this.Controls.Add(_propertyGrid);
+			this.Controls.Add(propertyGrid);
 			if (choices != null) {
 				_choiceList               = new ComboBox();
 				_choiceList.Dock          = DockStyle.Top;

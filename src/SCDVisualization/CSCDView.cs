@@ -98,10 +98,11 @@ namespace SCDVisualization {
 			_treeModel = new TreeView();
 			_treeModel.Dock             = DockStyle.Fill;
 			_treeModel.ImageList        = imageList;
+			_treeModel.ImageIndex       = 0;
+			_treeModel.SelectedImageIndex = 0;
 			_treeModel.HideSelection    = false;
 			_treeModel.ContextMenuStrip = _contextMenu;
 			_treeModel.AfterSelect     += new TreeViewEventHandler(OnTreeSelect);
-			_treeModel.NodeMouseClick  += new TreeNodeMouseClickEventHandler(OnTreeMouseClick);
 			_tabModel = new TabPage("Model");
 			_tabModel.Controls.Add(_treeModel);
 
@@ -518,13 +519,11 @@ namespace SCDVisualization {
 			_scdControl.BuildContextMenu(e.Node);
 		}
 
-		private void OnTreeMouseClick(object sender, TreeNodeMouseClickEventArgs e) {
-			if (e.Button == MouseButtons.Right) {
-				_treeModel.SelectedNode = e.Node;
-			}
-		}
-
 		private void OnContextMenuOpening(object sender, System.ComponentModel.CancelEventArgs e) {
+			TreeNode tnObject = _treeModel.GetNodeAt(_treeModel.PointToClient(Cursor.Position));
+			if (tnObject != null) {
+				_treeModel.SelectedNode = tnObject;
+			}
 			ToolStripMenuItem[] menuItems = new ToolStripMenuItem[] { _menuEditAdd, _menuEditEdit, _menuEditExclude, _menuEditRemove };
 			for (int i = 0; i < menuItems.Length; i++) {
 				_contextMenu.Items[i].Enabled = menuItems[i].Enabled;

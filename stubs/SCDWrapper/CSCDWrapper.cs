@@ -287,14 +287,10 @@ namespace SCDVisualization.SCDAccess
         {
             setHandle = 0;
             setSize = 0;
-            if (_config == null)
-                return ErrorState;
-            foreach (XmlElement column in Children(_config.DocumentElement, "CrudeColumn"))
-            {
-                if (Child(column, "ProductCut", productCutName) != null)
-                    return CreateVarSet(setName, false, StreamVars(column, productCutName), out setHandle, out setSize);
-            }
-            return ErrorNotFound;
+            XmlElement column = _config == null ? null : CutColumn(productCutName);
+            if (column == null)
+                return ErrorNotFound;
+            return CreateVarSet(setName, false, StreamVars(column, productCutName), out setHandle, out setSize);
         }
 
         public int GetCrudeColProdCutPropVarName(string columnName, string productName, string propertyName, out string varName)

@@ -536,22 +536,25 @@ namespace SCDVisualization {
 		#region Simulation and assays
 
 		private void OnSolve(object sender, EventArgs e) {
-			if (GetSelectedCrudeColumn() != null) {
-				_scdControl.Solve(GetSelectedCrudeColumn());
+			string crudeColumn = GetSelectedCrudeColumn();
+			if (crudeColumn != null) {
+				_scdControl.Solve(crudeColumn);
 				ShowChargeStream();
 			}
 		}
 
 		private void OnEOSolve(object sender, EventArgs e) {
-			if (GetSelectedCrudeColumn() != null) {
-				_scdControl.EOSolve(GetSelectedCrudeColumn());
+			string crudeColumn = GetSelectedCrudeColumn();
+			if (crudeColumn != null) {
+				_scdControl.EOSolve(crudeColumn);
 				ShowChargeStream();
 			}
 		}
 
 		private void OnResetValues(object sender, EventArgs e) {
-			if (GetSelectedCrudeColumn() != null) {
-				_scdControl.ResetValues(GetSelectedCrudeColumn());
+			string crudeColumn = GetSelectedCrudeColumn();
+			if (crudeColumn != null) {
+				_scdControl.ResetValues(crudeColumn);
 				_propertyGrid.Refresh();
 				ShowChargeStream();
 			}

@@ -692,8 +692,9 @@ namespace SCDVisualization {
 
 		private static Bitmap CreateImage(Color color) {
 			Bitmap image = new Bitmap(16, 16);
-			using (Graphics graphics = Graphics.FromImage(image)) {
-				graphics.FillRectangle(new SolidBrush(color), 3, 3, 10, 10);
+			using (Graphics graphics = Graphics.FromImage(image))
+			using (SolidBrush brush = new SolidBrush(color)) {
+				graphics.FillRectangle(brush, 3, 3, 10, 10);
 			}
 			return image;
 		}

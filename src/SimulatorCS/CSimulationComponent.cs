@@ -433,6 +433,7 @@ namespace SCDVisualization.SCDModel
             _feeds = new ArrayList();
             _productCuts = new ArrayList();
             _pureProducts = new ArrayList();
+            _mixerFeeds = new CSimulationDataCollection();
         }
 
         public CSimulationCrudeColumn(String name)
@@ -531,7 +532,7 @@ namespace SCDVisualization.SCDModel
 
         public void AddFeed(String feedName)
         {
-            if (!_feeds.Contains(feedName))
+            if (GetFeed(feedName) == null)
             {
                 CSimulationData feedData = new CSimulationData(feedName, 0.0);
                 _feeds.Add(feedData);
@@ -541,7 +542,7 @@ namespace SCDVisualization.SCDModel
 
         public void AddFeed(CSimulationData feedData)
         {
-            if (!_feeds.Contains(feedData.Name))
+            if (GetFeed(feedData.Name) == null)
             {
 				_feeds.Add(feedData);
 				_mixerFeeds.Add(feedData);
@@ -550,13 +551,17 @@ namespace SCDVisualization.SCDModel
 
         public void RemoveFeed(String feedName)
         {
-            if (_feeds.Contains(feedName))
-                _feeds.Remove(feedName);
+            CSimulationData feedData = GetFeed(feedName);
+            if (feedData != null)
+            {
+                _feeds.Remove(feedData);
+                _mixerFeeds.Remove(feedData);
+            }
         }
 
         public void UpdateFeedValue(String feedName, double feedValue)
         {
-            if (_feeds.Contains(feedName))
+            if (GetFeed(feedName) != null)
             {
                 foreach (CSimulationData feedData in _feeds)
                 {
@@ -567,6 +572,22 @@ namespace SCDVisualization.SCDModel
                     }
                 }
             }
+        }
+
+        private CSimulationData GetFeed(String feedName)
+        {
+            CSimulationData feedData = null;
+
+            foreach (CSimulationData data in _feeds)
+            {
+                if (data.Name.Equals(feedName))
+                {
+                    feedData = data;
+                    break;
+                }
+            }
+
+            return feedData;
         }
 
         public double GetFeedValue(String feedName)
@@ -587,7 +608,7 @@ namespace SCDVisualization.SCDModel
 
         public void AddProductCut(String productCutName)
         {
-            if (!_productCuts.Contains(productCutName))
+            if (GetProductCut(productCutName) == null)
             {
                 CSimulationProductCut prodCutData = new CSimulationProductCut(productCutName);
                 _productCuts.Add(prodCutData);
@@ -630,7 +651,7 @@ namespace SCDVisualization.SCDModel
 
         public void AddPureProduct(String pureProductName)
         {
-            if (!_pureProducts.Contains(pureProductName))
+            if (GetPureProduct(pureProductName) == null)
             {
                 CSimulationPureProduct pureProdData = new CSimulationPureProduct(pureProductName);
                 _pureProducts.Add(pureProdData);

@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.IO;
+using System.Text.RegularExpressions;
 using System.Windows.Forms;
 using SCDVisualization.SCDModel;
 using Xunit;
@@ -69,6 +70,12 @@ namespace SCDVisualization.Tests
                 Assert.False(view._menuFileOpen.Enabled);
                 Assert.True(view._menuFileClose.Enabled && view._menuFileSaveXLP.Enabled && view._tabSimulation.Enabled);
                 Assert.Equal(0, window.Messages);
+                Assert.Equal("", new CPureProduct().CreateTreeNode().Nodes[1].Nodes[0].Text);
+
+                window.Control.Close();
+                File.WriteAllText(window.FileName, Regex.Replace(File.ReadAllText(window.FileName), "<CrudeFeed Name=\"ATMRES\"[^>]*>", ""));
+                window.Open();
+                Assert.Empty(window.Node("Crude Columns", "VAC", "Feed Source").Nodes);
             }
         }
 
@@ -232,6 +239,11 @@ namespace SCDVisualization.Tests
                 Assert.DoesNotContain("<Splitter", File.ReadAllText(pruned));
                 Assert.DoesNotContain("<Blender", File.ReadAllText(whole));
                 Assert.Contains("<CrudeColumn Name=\"VAC\"", File.ReadAllText(pruned));
+
+                File.Delete(whole);
+                window.Control.SaveFile();
+                Assert.Contains("<Blender", File.ReadAllText(window.FileName));
+                Assert.DoesNotContain("<Blender", File.ReadAllText(whole));
 
                 window.Control.Close();
                 window.Control.OpenFile(whole);

@@ -1,6 +1,8 @@
 using System;
 using System.Collections;
+using System.IO;
 using System.Reflection;
+using System.Text.RegularExpressions;
 using System.Windows.Forms;
 using SCDVisualization.SCDModel;
 using Xunit;
@@ -156,6 +158,13 @@ namespace SCDVisualization.Tests
                 Assert.Equal(20000.0, crudeColumn.GetFeedValue("ARABLT"));
                 Assert.True(window.View._chartSimulation.ChartData[5, 1] < charge);
                 Assert.True((double)Yields(window)["ATMRES"] > (double)before["ATMRES"]);
+
+                crudeColumn.UpdateFeedValue("ARABHV", 30000);
+                Assert.Equal(30000.0, crudeColumn.GetFeedValue("ARABHV"));
+                crudeColumn.RemoveFeed("ARABHV");
+                Assert.Equal(new string[] { "ARABLT" }, crudeColumn.GetFeedNames());
+                Assert.Equal(1, crudeColumn.MixerFeeds.Count);
+                new CSimulationCrudeColumn().AddFeed("ARABLT");
             }
         }
 
@@ -185,6 +194,12 @@ namespace SCDVisualization.Tests
                 Assert.Equal(150.0, Value(window, "KERO", "ECP"));
                 Assert.Equal(5.0, Value(window, "DIESEL", "SITop"));
                 Assert.Equal((double)before["KERO"], (double)Yields(window)["KERO"], 9);
+
+                window.Control.Close();
+                File.WriteAllText(window.FileName, Regex.Replace(File.ReadAllText(window.FileName), "<CrudeFeed Name=\"ATMRES\"[^>]*>", ""));
+                window.Open();
+                window.View._listCrudeColumns.SetItemChecked(1, true);
+                window.View._menuRunReset.PerformClick();
             }
         }
 

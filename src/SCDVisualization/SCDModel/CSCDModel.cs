@@ -282,6 +282,7 @@ namespace SCDVisualization.SCDModel {
 					int endofDir = newFileName.LastIndexOf(Path.DirectorySeparatorChar, newFileName.Length -1);
 					ScdFile = newFileName.Substring(endofDir+1, newFileName.Length-(endofDir+1));
 					ScdDir  = newFileName.Substring(0, endofDir);
+					_fileName = newFileName;
 				}
 			}
 			return retVal;
@@ -478,7 +479,7 @@ namespace SCDVisualization.SCDModel {
 				}
 
 				// reset feedflows
-				CCrudeFeed baseCrudeFeed = (CCrudeFeed) baseCrudeColumn.CrudeFeeds[0];
+				CCrudeFeed baseCrudeFeed = baseCrudeColumn.CrudeFeeds.Count > 0 ? (CCrudeFeed) baseCrudeColumn.CrudeFeeds[0] : null;
 				foreach (CSimulationData simFeedData in selectedCrudeObj.CrudeColumn.Feeds) {
 					if (baseCrudeFeed.MixerFeeds != null && baseCrudeFeed.MixerFeeds.Count > 0) {
 						foreach (CChargeFeed baseFeedData in _scdComponent.Feeds) {

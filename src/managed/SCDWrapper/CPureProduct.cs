@@ -1,3 +1,4 @@
+using System;
 using System.Windows.Forms;
 
 namespace SCDVisualization.SCDModel
@@ -75,7 +76,7 @@ namespace SCDVisualization.SCDModel
 						tnXY.Tag = this.Tag;
 
 						// Create a copy leaf node with the label order.
-						tnXYZ = new TreeNode(tnXY.Tag.ToString());
+						tnXYZ = new TreeNode(Convert.ToString(tnXY.Tag));
 
 						break;
 
@@ -85,7 +86,7 @@ namespace SCDVisualization.SCDModel
 						tnXY.Tag = this.CompStreamName;
 
 						// Create a copy leaf node with the label order.
-						tnXYZ = new TreeNode(tnXY.Tag.ToString());
+						tnXYZ = new TreeNode(Convert.ToString(tnXY.Tag));
 
 						break;
 

@@ -113,6 +113,7 @@ namespace SCDVisualization.SCDModel
 
 		public void UpdateTreeNode(ref TreeNode tnXX)
 		{
+			string format = "G6";
 			tnXX.Tag = this;
 
 			// add a node for each supported ChargeFeed attribute
@@ -132,21 +133,21 @@ namespace SCDVisualization.SCDModel
 					// ...for the estimated flow
 					case LabelOrderEstFlow:
 						tnTmp = tnXX.Nodes[1];
-						tnTmp.Tag = EstFeedFlow.ToString();
+						tnTmp.Tag = EstFeedFlow.ToString(format);
 						tnTmp.Nodes[0].Text = tnTmp.Tag.ToString();
 						break;
 
 					case LabelOrderMinimumValue:
 						// ...for the lower feed bound
 						tnTmp = tnXX.Nodes[2];
-						tnTmp.Tag = FeedLowerBound.ToString();
+						tnTmp.Tag = FeedLowerBound.ToString(format);
 						tnTmp.Nodes[0].Text = tnTmp.Tag.ToString();
 						break;
 
 					case LabelOrderMaximumValue:
 						// ...for the upper feed bound
 						tnTmp = tnXX.Nodes[3];
-						tnTmp.Tag = FeedUpperBound.ToString();
+						tnTmp.Tag = FeedUpperBound.ToString(format);
 						tnTmp.Nodes[0].Text = tnTmp.Tag.ToString();
 						break;
 

@@ -151,10 +151,13 @@ namespace SCDVisualization.SCDModel
 						break;
 
 					case LabelOrderFeedSource:
-						// The Feed Source contains 1 CrudeFeed object
+						// The Feed Source contains 1 CrudeFeed object, if the column has one
 						childNode = new TreeNode(FeedSourceTreeLabel);
-						childNode.Tag = CrudeFeeds[0];
-						childNode.Nodes.Add(((CCrudeFeed)CrudeFeeds[0]).CreateCrudeFeedTreeNode());
+						if (CrudeFeeds.Count > 0)
+						{
+							childNode.Tag = CrudeFeeds[0];
+							childNode.Nodes.Add(((CCrudeFeed)CrudeFeeds[0]).CreateCrudeFeedTreeNode());
+						}
 						break;
 
 					case LabelOrderPureComps:

@@ -202,40 +202,40 @@ namespace SCDVisualization.SCDModel
 		public override TreeNode CreateTreeNode()
 		{
 			int labelOrder;
-			TreeNode tnXX = new TreeNode(this.Name);
+			TreeNode tnProductCut = new TreeNode(this.Name);
 
 			// Set the tag.
-			tnXX.Tag = this;
+			tnProductCut.Tag = this;
 
 			if ( this.ConfigState == SCDConfigExcluded )
 			{
 				// Prototype product is not included: Set the icon to exclude.
-				tnXX.ImageIndex         = IconExclude;
-				tnXX.SelectedImageIndex = IconExclude;
+				tnProductCut.ImageIndex         = IconExclude;
+				tnProductCut.SelectedImageIndex = IconExclude;
 			} // End of if ()
 
 			// Loop over the number of tree labels at the first level
 			for (labelOrder = 0; labelOrder < NumTreeLabels; labelOrder++)
 			{
-				TreeNode tnXY = null;
-				TreeNode tnXYZ = null;
-				TreeNode tnXYZc = null;
+				TreeNode childNode = null;
+				TreeNode valueNode = null;
+				TreeNode parameterValueNode = null;
 
 				switch(labelOrder)
 				{
 					case LabelOrderTag:
 						// Create a node with the label and the tag
-						tnXY = new TreeNode(TagTreeLabel);
-						tnXY.Tag = this.Tag;
+						childNode = new TreeNode(TagTreeLabel);
+						childNode.Tag = this.Tag;
 
 						// Create a copy leaf node with the label order 
-						tnXYZ = new TreeNode(tnXY.Tag.ToString());
+						valueNode = new TreeNode(childNode.Tag.ToString());
 
 						break;
 
 					case LabelOrderCutParameters:
 						// Create a node with the label and the tag
-						tnXY = new TreeNode(CutParametersTreeLabel);
+						childNode = new TreeNode(CutParametersTreeLabel);
 
             // Add the child nodes
             for (int labelOrder2 = 0; labelOrder2 < NumTreeLabels2; labelOrder2++)
@@ -244,77 +244,77 @@ namespace SCDVisualization.SCDModel
               {
                 case LabelOrderECP:
                   // Create a node with the label and the tag
-                  tnXYZ = new TreeNode(ECPTreeLabel);
-                  tnXYZ.Tag = "(" + this.EcpValue + ", " + this.EcpValueLo + ", " + this.EcpValueUp + ")";
+                  valueNode = new TreeNode(ECPTreeLabel);
+                  valueNode.Tag = "(" + this.EcpValue + ", " + this.EcpValueLo + ", " + this.EcpValueUp + ")";
 
                   break;
 
                 case LabelOrderTopSepIndex:
                   // Create a node with the label and the tag
-                  tnXYZ = new TreeNode(TopSepIndexTreeLabel);
-                  tnXYZ.Tag = "(" + this.SiTop + ", " + this.SiTopLo + ", " + this.SiTopUp + ")";
+                  valueNode = new TreeNode(TopSepIndexTreeLabel);
+                  valueNode.Tag = "(" + this.SiTop + ", " + this.SiTopLo + ", " + this.SiTopUp + ")";
 
                   break;
 
                 case LabelOrderBottomSepIndex:
                   // Create a node with the label and the tag
-                  tnXYZ = new TreeNode(BottomSepIndexTreeLabel);
-                  tnXYZ.Tag = "(" + this.SiBottom + ", " + this.SiBottomLo + ", " + this.SiBottomUp + ")";
+                  valueNode = new TreeNode(BottomSepIndexTreeLabel);
+                  valueNode.Tag = "(" + this.SiBottom + ", " + this.SiBottomLo + ", " + this.SiBottomUp + ")";
 
                   break;
 
                 case LabelOrderECPOffset:
                   // Create a node with the label and the tag
-                  tnXYZ = new TreeNode(ECPOffsetTreeLabel);
-                  tnXYZ.Tag = "(" + this.EcpOffset + ", " + this.EcpOffsetLo + ", " + this.EcpOffsetUp + ")";
+                  valueNode = new TreeNode(ECPOffsetTreeLabel);
+                  valueNode.Tag = "(" + this.EcpOffset + ", " + this.EcpOffsetLo + ", " + this.EcpOffsetUp + ")";
 
                   break;
               } // End of switch(labelOrder2);
 
               // Create a copy leaf node with the label order 
-              tnXYZc = new TreeNode(tnXYZ.Tag.ToString());
+              parameterValueNode = new TreeNode(valueNode.Tag.ToString());
 
               // Add the lead node to the leaf node
-              tnXYZ.Nodes.Add(tnXYZc);
+              valueNode.Nodes.Add(parameterValueNode);
 
               // Add the node for this label to the node for the entire structure.
-              tnXY.Nodes.Add(tnXYZ);
+              childNode.Nodes.Add(valueNode);
             } // End of for (labelOrder2);
 
             // Reset after creating the internal tree node structure
-            tnXYZ = null;
+            valueNode = null;
 
 						break;
 
 					case LabelOrderProperties:
 						// Create a node with the label and the tag.
-						tnXY = new TreeNode(PropertiesTreeLabel + " (" + this.NumProdQualities +")");
-						tnXY.Tag = this.Properties;
+						childNode = new TreeNode(PropertiesTreeLabel + " (" + this.NumProdQualities +")");
+						childNode.Tag = this.Properties;
 
 						// Add the child nodes in the association
-						foreach(CMicroCutProperty cXYZ in this.Properties)
+						foreach(CMicroCutProperty property in this.Properties)
 						{
-							tnXY.Nodes.Add(cXYZ.CreateTreeNode());
-						} // End of foreach(cXYZ);
+							childNode.Nodes.Add(property.CreateTreeNode());
+						} // End of foreach(property);
 
 						break;
 
 				} // End of switch (labelOrder);
 
 				// Add the lead node to the leaf node.
-				if ( tnXYZ != null )
+				if ( valueNode != null )
 				{
-					tnXY.Nodes.Add(tnXYZ);
-				} // End of if ( tnXY );
+					childNode.Nodes.Add(valueNode);
+				} // End of if ( childNode );
 
 				// Add the node for this label to the node for the entire structure.
-				if ( tnXY != null )
+				if ( childNode != null )
 				{
-					tnXX.Nodes.Add(tnXY);
-				} // End of if ( tnXY );
+					tnProductCut.Nodes.Add(childNode);
+				} // End of if ( childNode );
 			} // End of for ( labelOrder  );
 
-			return tnXX;
+			return tnProductCut;
 		} //End of CreateTreeNode
 
       #endregion

@@ -77,53 +77,53 @@ namespace SCDVisualization.SCDModel
 		public override TreeNode CreateTreeNode()
 		{
 			int labelOrder;
-			TreeNode tnXX = new TreeNode(this.Name);
+			TreeNode tnProductStream = new TreeNode(this.Name);
 
 			// Set the tag
-			tnXX.Tag = this;
+			tnProductStream.Tag = this;
 
 			if (this.ConfigState == SCDConfigExcluded)
 			{
 				// Prototype product is not included: Set the icon to exclude.
-				tnXX.ImageIndex         = IconExclude;
-				tnXX.SelectedImageIndex = IconExclude;
+				tnProductStream.ImageIndex         = IconExclude;
+				tnProductStream.SelectedImageIndex = IconExclude;
 			} // End of if ( this.ConfigState == SCDConfigExcluded );
 
 			// Loop over the number of tree labels at the fist level.
 			for (labelOrder = 0; labelOrder < NumTreeLabels; labelOrder++)
 			{
-				TreeNode tnXY = null;
-				TreeNode tnXYZ = null;
+				TreeNode childNode = null;
+				TreeNode valueNode = null;
 
 				switch (labelOrder)
 				{
           case LabelOrderSplitFrac:
             // Create a node with the label and the value.
-            tnXY = new TreeNode(SplitFracTreeLabel);
+            childNode = new TreeNode(SplitFracTreeLabel);
 
             // Create the value node with a label and a value.
-            tnXY.Tag = this.SplitFrac.ToString();
+            childNode.Tag = this.SplitFrac.ToString();
 
             // Create a copy leaf node with the label order.
-            tnXYZ = new TreeNode(tnXY.Tag.ToString());
+            valueNode = new TreeNode(childNode.Tag.ToString());
 
             break;
 
 				} // End of switch ( labelOrder );
 				// Add the lead node to the leaf node.
-				if (tnXYZ != null)
+				if (valueNode != null)
 				{
-					tnXY.Nodes.Add(tnXYZ);
-				} // End of if ( tnXY != null );
+					childNode.Nodes.Add(valueNode);
+				} // End of if ( childNode != null );
 
 				// Add the node for this label to the node for the entire structure.
-				if (tnXY != null)
+				if (childNode != null)
 				{
-					tnXX.Nodes.Add(tnXY);
-				} // End of if ( tnXY != null );
+					tnProductStream.Nodes.Add(childNode);
+				} // End of if ( childNode != null );
 			} // End of for ( labelOrder );
 
-			return tnXX;
+			return tnProductStream;
 		} //End of CreateTreeNode
       #endregion
     }

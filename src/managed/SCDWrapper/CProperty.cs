@@ -341,144 +341,144 @@ namespace SCDVisualization.SCDModel
 		public override TreeNode CreateTreeNode()
 		{
 			int labelOrder;
-			TreeNode tnXX = new TreeNode(this.Name);
+			TreeNode tnProperty = new TreeNode(this.Name);
 
 			// Set the tag.
-			tnXX.Tag = this;
+			tnProperty.Tag = this;
 
 			// Loop over the number of tree labels at the first level
 			for ( labelOrder = 0; labelOrder < NumTreeLabels; labelOrder++ )
 			{
-				TreeNode tnXY = null;
-				TreeNode tnXYZ = null;
+				TreeNode childNode = null;
+				TreeNode valueNode = null;
 
 				switch ( labelOrder )
 				{
 					case LabelOrderMinimumValue:
 						// Create a node with the label and the value.
-						tnXY = new TreeNode(MinimumValueTreeLabel);
+						childNode = new TreeNode(MinimumValueTreeLabel);
 
 						// Create the value node with a label and a value.
-						tnXY.Tag = this.MinVal.ToString();
+						childNode.Tag = this.MinVal.ToString();
 
 						// Create a copy leaf node with the label order.
-						tnXYZ = new TreeNode(tnXY.Tag.ToString());
+						valueNode = new TreeNode(childNode.Tag.ToString());
 
 						break;
 
 					case LabelOrderMaximumValue:
 						// Create a node with the label and the value.
-						tnXY = new TreeNode(MaximumValueTreeLabel);
+						childNode = new TreeNode(MaximumValueTreeLabel);
 
 						// Create the value node with a label and a value.
-						tnXY.Tag = this.MaxVal.ToString();
+						childNode.Tag = this.MaxVal.ToString();
 
 						// Create a copy leaf node with the label order.
-						tnXYZ = new TreeNode(tnXY.Tag.ToString());
+						valueNode = new TreeNode(childNode.Tag.ToString());
 
 						break;
 
 					case LabelOrderBlendRule:
 						// Create a node with a label and a value.
-						tnXY = new TreeNode(BlendRuleTreeLabel);
+						childNode = new TreeNode(BlendRuleTreeLabel);
 
 						// Create the value node with a a label and a value.
-						tnXY.Tag = this.BlendRuleString.ToString();
+						childNode.Tag = this.BlendRuleString.ToString();
 
 						// Create a copy leaf node with the label order.
-						tnXYZ = new TreeNode(tnXY.Tag.ToString());
+						valueNode = new TreeNode(childNode.Tag.ToString());
 
 						break;
 
 					case LabelOrderAnalysisType:
 						// Create a node with the label and the value.
-						tnXY = new TreeNode(AnalysisTypeTreeLabel);
+						childNode = new TreeNode(AnalysisTypeTreeLabel);
 
 						// Create the value node with a label and a value.
-						tnXY.Tag = this.IsAnalysisType.ToString();
+						childNode.Tag = this.IsAnalysisType.ToString();
 
 						// Create a copy leaf node with the label order.
-						tnXYZ = new TreeNode(tnXY.Tag.ToString());
+						valueNode = new TreeNode(childNode.Tag.ToString());
 
 						break;
 
 				} // End of switch ( labelOrder );
 
 				// Add the lead node to the leaf node.
-				if ( tnXYZ != null )
+				if ( valueNode != null )
 				{
-					tnXY.Nodes.Add(tnXYZ);
-				} // End of if ( tnXY != null );
+					childNode.Nodes.Add(valueNode);
+				} // End of if ( childNode != null );
 
 				// Add the node for this label to the node for the entire structure.
-				tnXX.Nodes.Add(tnXY);
+				tnProperty.Nodes.Add(childNode);
 			} // End of for ( labelOrder );
 
-			return tnXX;
+			return tnProperty;
 		} // End of CreateTreeNode
 
     /// <summary>
 		/// Modify a display tree node.  Assume that all the nodes exist.
 		/// </summary>
-		/// <param name="tnXX"> A master tree node. </param>
-		public void UpdateTreeNode(ref TreeNode tnXX)
+		/// <param name="tnProperty"> A master tree node. </param>
+		public void UpdateTreeNode(ref TreeNode tnProperty)
 		{
 			int labelOrder;
 
-			tnXX.Tag = this;
+			tnProperty.Tag = this;
 
 			// Loop over the number of tree labels at the first level
 			for ( labelOrder = 0; labelOrder < NumTreeLabels; labelOrder++ )
 			{
-				TreeNode tnXY = null;
+				TreeNode childNode = null;
 
 				switch ( labelOrder )
 				{
 					case LabelOrderMinimumValue:
 						// Get a reference for the node for this list of labels.
-						tnXY = tnXX.Nodes[LabelOrderMinimumValue] as TreeNode;
+						childNode = tnProperty.Nodes[LabelOrderMinimumValue] as TreeNode;
 						
 						// Create the value node with a label and a value.
-						tnXY.Tag = this.minVal.ToString();
+						childNode.Tag = this.minVal.ToString();
 
 						// Modify the string in this node.
-						tnXY.Nodes[0].Text = tnXY.Tag.ToString();
+						childNode.Nodes[0].Text = childNode.Tag.ToString();
 
 						break;
 
 					case LabelOrderMaximumValue:
 						// Get a reference for the node for this list of labels.
-						tnXY = tnXX.Nodes[LabelOrderMaximumValue] as TreeNode;
+						childNode = tnProperty.Nodes[LabelOrderMaximumValue] as TreeNode;
 
 						// Create the value node with a label and a value.
-						tnXY.Tag = this.MaxVal.ToString();
+						childNode.Tag = this.MaxVal.ToString();
 
 						// Modify the string in this node.
-						tnXY.Nodes[0].Text = tnXY.Tag.ToString();
+						childNode.Nodes[0].Text = childNode.Tag.ToString();
 						
 						break;
 
 					case LabelOrderBlendRule:
 						// Get a reference for the node for this list of labels.
-						tnXY = tnXX.Nodes[LabelOrderBlendRule] as TreeNode;
+						childNode = tnProperty.Nodes[LabelOrderBlendRule] as TreeNode;
 
 						// Create the value node with a label and a value.
-						tnXY.Tag = this.BlendRuleString;
+						childNode.Tag = this.BlendRuleString;
 
 						// Modify the string in this node.
-						tnXY.Nodes[0].Text = tnXY.Tag.ToString();
+						childNode.Nodes[0].Text = childNode.Tag.ToString();
 						
 						break;
 
 					case LabelOrderAnalysisType:
 						// Get a reference for the node for this list of labels.
-						tnXY = tnXX.Nodes[LabelOrderAnalysisType] as TreeNode;
+						childNode = tnProperty.Nodes[LabelOrderAnalysisType] as TreeNode;
 
 						// Create the value node with a label and a value.
-						tnXY.Tag = this.IsAnalysisType.ToString();
+						childNode.Tag = this.IsAnalysisType.ToString();
 
 						// Modify the string in this node.
-						tnXY.Nodes[0].Text = tnXY.Tag.ToString();
+						childNode.Nodes[0].Text = childNode.Tag.ToString();
 
 						break;
 

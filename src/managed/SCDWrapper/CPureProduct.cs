@@ -51,60 +51,60 @@ namespace SCDVisualization.SCDModel
     public override TreeNode CreateTreeNode()
     {
 			int labelOrder;
-			TreeNode tnXX = new TreeNode(this.Name);
+			TreeNode tnPureProduct = new TreeNode(this.Name);
 
 			// Set the tag.
-			tnXX.Tag = this;
+			tnPureProduct.Tag = this;
 
 			if ( this.ConfigState == SCDConfigExcluded )
 			{
 				// Prototype product is not included: Set the icon to exclude.
-				tnXX.ImageIndex         = IconExclude;
-				tnXX.SelectedImageIndex = IconExclude;
+				tnPureProduct.ImageIndex         = IconExclude;
+				tnPureProduct.SelectedImageIndex = IconExclude;
 			} // End of if ( this.ConfigState == SCDConfigExcluded );
 			// Loop over the number of tree labels at the fist level.
 			for ( labelOrder = 0; labelOrder < NumTreeLabels; labelOrder++ )
 			{
-				TreeNode tnXY = null;
-				TreeNode tnXYZ = null;
+				TreeNode childNode = null;
+				TreeNode valueNode = null;
 
 				switch ( labelOrder )
 				{
 					case LabelOrderTag:
 						// Create a node with the label and the tag.
-						tnXY = new TreeNode(TagTreeLabel);
-						tnXY.Tag = this.Tag;
+						childNode = new TreeNode(TagTreeLabel);
+						childNode.Tag = this.Tag;
 
 						// Create a copy leaf node with the label order.
-						tnXYZ = new TreeNode(Convert.ToString(tnXY.Tag));
+						valueNode = new TreeNode(Convert.ToString(childNode.Tag));
 
 						break;
 
 					case LabelOrderCompStream:
 						// Create a node with the label and the tag.
-						tnXY = new TreeNode(CompStreamTreeLabel);
-						tnXY.Tag = this.CompStreamName;
+						childNode = new TreeNode(CompStreamTreeLabel);
+						childNode.Tag = this.CompStreamName;
 
 						// Create a copy leaf node with the label order.
-						tnXYZ = new TreeNode(Convert.ToString(tnXY.Tag));
+						valueNode = new TreeNode(Convert.ToString(childNode.Tag));
 
 						break;
 
 				} // End of switch ( labelOrder );
 				// Add the lead node to the leaf node.
-				if ( tnXYZ != null )
+				if ( valueNode != null )
 				{
-					tnXY.Nodes.Add(tnXYZ);
-				} // End of if ( tnXY != null );
+					childNode.Nodes.Add(valueNode);
+				} // End of if ( childNode != null );
 
 				// Add the node for this label to the node for the entire structure.
-				if ( tnXY != null )
+				if ( childNode != null )
 				{
-					tnXX.Nodes.Add(tnXY);
-				} // End of if ( tnXY != null );
+					tnPureProduct.Nodes.Add(childNode);
+				} // End of if ( childNode != null );
 			} // End of for ( labelOrder );
 
-			return tnXX;
+			return tnPureProduct;
 		} //End of CreateTreeNode
     #endregion
   }

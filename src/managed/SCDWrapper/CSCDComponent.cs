@@ -51,14 +51,14 @@ namespace SCDVisualization.SCDModel
     {
       get
       {
-        foreach (COption cXX in _options)
+        foreach (COption option in _options)
         {
-          if (cXX.Name.Equals("FLOWBASIS"))
+          if (option.Name.Equals("FLOWBASIS"))
           {
-            _flowBasis = cXX.OptionValue;
+            _flowBasis = option.OptionValue;
             break;
-          } // End of if (cXX.Name.Equals);
-        } //End of foreach(cXX);
+          } // End of if (option.Name.Equals);
+        } //End of foreach(option);
 
         return _flowBasis;
       } // End of get {}

@@ -111,44 +111,44 @@ namespace SCDVisualization.SCDModel
 			return tnChargeFeed;
 		}
 
-		public void UpdateTreeNode(ref TreeNode tnXX)
+		public void UpdateTreeNode(ref TreeNode tnChargeFeed)
 		{
 			string format = "G6";
-			tnXX.Tag = this;
+			tnChargeFeed.Tag = this;
 
 			// add a node for each supported ChargeFeed attribute
 			for (int labelCount = 0; labelCount< NumTreeLabels; labelCount++)
 			{
-				TreeNode tnTmp = null;
+				TreeNode childNode = null;
 
 				switch(labelCount)
 				{
 					case LabelOrderType:
 						// ...for the Crude Type
-						tnTmp = tnXX.Nodes[0];
-						tnTmp.Tag = FeedType;
-						tnTmp.Nodes[0].Text = tnTmp.Tag.ToString();
+						childNode = tnChargeFeed.Nodes[0];
+						childNode.Tag = FeedType;
+						childNode.Nodes[0].Text = childNode.Tag.ToString();
 						break;
 
 					// ...for the estimated flow
 					case LabelOrderEstFlow:
-						tnTmp = tnXX.Nodes[1];
-						tnTmp.Tag = EstFeedFlow.ToString(format);
-						tnTmp.Nodes[0].Text = tnTmp.Tag.ToString();
+						childNode = tnChargeFeed.Nodes[1];
+						childNode.Tag = EstFeedFlow.ToString(format);
+						childNode.Nodes[0].Text = childNode.Tag.ToString();
 						break;
 
 					case LabelOrderMinimumValue:
 						// ...for the lower feed bound
-						tnTmp = tnXX.Nodes[2];
-						tnTmp.Tag = FeedLowerBound.ToString(format);
-						tnTmp.Nodes[0].Text = tnTmp.Tag.ToString();
+						childNode = tnChargeFeed.Nodes[2];
+						childNode.Tag = FeedLowerBound.ToString(format);
+						childNode.Nodes[0].Text = childNode.Tag.ToString();
 						break;
 
 					case LabelOrderMaximumValue:
 						// ...for the upper feed bound
-						tnTmp = tnXX.Nodes[3];
-						tnTmp.Tag = FeedUpperBound.ToString(format);
-						tnTmp.Nodes[0].Text = tnTmp.Tag.ToString();
+						childNode = tnChargeFeed.Nodes[3];
+						childNode.Tag = FeedUpperBound.ToString(format);
+						childNode.Nodes[0].Text = childNode.Tag.ToString();
 						break;
 
 					//Code generation begin: [populate_custom_nodes]

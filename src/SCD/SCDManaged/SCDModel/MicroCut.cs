@@ -21,8 +21,8 @@ namespace SCDVisualization.SCDModel
 		private const string PureCompTreeLabel = "Pure Component";
 		
 		// tree node order - these numbers specify the order of the label, specified above, in the SCD UI's tree view
-		private const int LabelOrderMidBoilingPoing = 0;
-		private const int LabelOrderFinalVolumnTemp = 1;
+		private const int LabelOrderMidBoilingPoint = 0;
+		private const int LabelOrderFinalVolumeTemp = 1;
 		private const int LabelOrderPureComp = 2;
 
 		private const int NumTreeLabels = 3;
@@ -98,14 +98,14 @@ namespace SCDVisualization.SCDModel
 
 				switch(labelCount)
 				{
-					case LabelOrderMidBoilingPoing:
+					case LabelOrderMidBoilingPoint:
 						// ...for the mid-boiling points
 						childNode = new TreeNode(MidBoilingPointTreeLabel);
 						childNode.Tag = this.MidBP.ToString();
 						valueNode = new TreeNode(childNode.Tag.ToString());
 						break;
 
-					case LabelOrderFinalVolumnTemp:
+					case LabelOrderFinalVolumeTemp:
 						// ...for the final volume temperature
 						childNode = new TreeNode(FinalVolumeTempTreeLabel);
 						childNode.Tag = this.FVT.ToString();

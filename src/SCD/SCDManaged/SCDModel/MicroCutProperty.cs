@@ -43,13 +43,13 @@ namespace SCDVisualization.SCDModel
 		public override TreeNode CreateTreeNode()
 		{
 			string format = "G6";
-			TreeNode tnCrude = new TreeNode(Name);
-			tnCrude.Tag = this;
+			TreeNode tnProperty = new TreeNode(Name);
+			tnProperty.Tag = this;
 
 			if (ConfigState == 0)
 			{
-				tnCrude.ImageIndex = 1;
-				tnCrude.SelectedImageIndex = 1;
+				tnProperty.ImageIndex = 1;
+				tnProperty.SelectedImageIndex = 1;
 			}
 
 			foreach (CMicroCut mc in PropValues)
@@ -57,17 +57,17 @@ namespace SCDVisualization.SCDModel
 				TreeNode childNode = new TreeNode(mc.Name);
 				childNode.Tag = ((CMicroCut)mc).PropValue.ToString(format);
 
-				TreeNode childNode2 = new TreeNode(childNode.Tag.ToString());
+				TreeNode valueNode = new TreeNode(childNode.Tag.ToString());
 				
-				if (childNode2 != null)
+				if (valueNode != null)
 				{
-					childNode.Nodes.Add(childNode2);
+					childNode.Nodes.Add(valueNode);
 				}
 
-				tnCrude.Nodes.Add(childNode);
+				tnProperty.Nodes.Add(childNode);
 			}
 
-			return tnCrude;
+			return tnProperty;
 		}
 		#region Model Verification - Determines if all required data has been set for the model (used for validation)
 		// Code generation begin: [additional_ModelVerification_MicroCutProperty]	

@@ -1226,10 +1226,10 @@ namespace SCDVisualization.SCDModel
             TreeNode splitterNode = new TreeNode(this.Name);
             splitterNode.Tag = this;
 
-            if (ConfigState == 0)
+            if (ConfigState == SCDConfigExcluded)
             {
-                splitterNode.ImageIndex = 1;
-                splitterNode.SelectedImageIndex = 1;
+                splitterNode.ImageIndex = IconExclude;
+                splitterNode.SelectedImageIndex = IconExclude;
             }
 
             for (int i = 0; i < NumTreeLabels; i++)

@@ -300,10 +300,10 @@ namespace SCDVisualization.SCDModel
 						{
 							int index = BlendRule - PropertyBlendRule_Inverse;
 
-							if (index < PropertyBlendRule_T05)
+							if (index < 10)
 							{
 								blendRuleString = "T0" + index;
-							} // End of if (index < PropertyBlendRule_T05);
+							} // End of if (index < 10);
               else
               {
                 blendRuleString = "T" + index;

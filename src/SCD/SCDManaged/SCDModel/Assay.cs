@@ -87,10 +87,10 @@ namespace SCDVisualization.SCDModel
 			TreeNode tnAssay = new TreeNode(Name);
 			tnAssay.Tag = this;
 
-			if (ConfigState == 0)
+			if (ConfigState == SCDConfigExcluded)
 			{
-				tnAssay.ImageIndex = 1;
-				tnAssay.SelectedImageIndex = 1;
+				tnAssay.ImageIndex = IconExclude;
+				tnAssay.SelectedImageIndex = IconExclude;
 			}
 
 			// add a node for each supported Assay attribute

@@ -66,10 +66,10 @@ namespace SCDVisualization.SCDModel
 			TreeNode tnBlender = new TreeNode(Name);
 			tnBlender.Tag = this;
 
-			if (ConfigState == 0)
+			if (ConfigState == SCDConfigExcluded)
 			{
-				tnBlender.ImageIndex = 1;
-				tnBlender.SelectedImageIndex = 1;
+				tnBlender.ImageIndex = IconExclude;
+				tnBlender.SelectedImageIndex = IconExclude;
 			}
 
 			// add a node for each supported Blender attribute

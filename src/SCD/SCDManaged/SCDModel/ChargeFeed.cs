@@ -47,10 +47,10 @@ namespace SCDVisualization.SCDModel
 			TreeNode tnChargeFeed = new TreeNode(Name);
 			tnChargeFeed.Tag = this;
 
-			if (ConfigState == 0)
+			if (ConfigState == SCDConfigExcluded)
 			{
-				tnChargeFeed.ImageIndex = 1;
-				tnChargeFeed.SelectedImageIndex = 1;
+				tnChargeFeed.ImageIndex = IconExclude;
+				tnChargeFeed.SelectedImageIndex = IconExclude;
 			}
 
 			// add a node for each supported ChargeFeed attribute
@@ -125,28 +125,28 @@ namespace SCDVisualization.SCDModel
 				{
 					case LabelOrderType:
 						// ...for the Crude Type
-						childNode = tnChargeFeed.Nodes[0];
+						childNode = tnChargeFeed.Nodes[LabelOrderType];
 						childNode.Tag = FeedType;
 						childNode.Nodes[0].Text = childNode.Tag.ToString();
 						break;
 
 					// ...for the estimated flow
 					case LabelOrderEstFlow:
-						childNode = tnChargeFeed.Nodes[1];
+						childNode = tnChargeFeed.Nodes[LabelOrderEstFlow];
 						childNode.Tag = EstFeedFlow.ToString(format);
 						childNode.Nodes[0].Text = childNode.Tag.ToString();
 						break;
 
 					case LabelOrderMinimumValue:
 						// ...for the lower feed bound
-						childNode = tnChargeFeed.Nodes[2];
+						childNode = tnChargeFeed.Nodes[LabelOrderMinimumValue];
 						childNode.Tag = FeedLowerBound.ToString(format);
 						childNode.Nodes[0].Text = childNode.Tag.ToString();
 						break;
 
 					case LabelOrderMaximumValue:
 						// ...for the upper feed bound
-						childNode = tnChargeFeed.Nodes[3];
+						childNode = tnChargeFeed.Nodes[LabelOrderMaximumValue];
 						childNode.Tag = FeedUpperBound.ToString(format);
 						childNode.Nodes[0].Text = childNode.Tag.ToString();
 						break;

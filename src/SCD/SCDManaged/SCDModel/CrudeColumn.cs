@@ -122,10 +122,10 @@ namespace SCDVisualization.SCDModel
 			TreeNode tnCrudeColumn = new TreeNode(Name);
 			tnCrudeColumn.Tag = this;
 
-			if (ConfigState == 0)
+			if (ConfigState == SCDConfigExcluded)
 			{
-				tnCrudeColumn.ImageIndex = 1;
-				tnCrudeColumn.SelectedImageIndex = 1;
+				tnCrudeColumn.ImageIndex = IconExclude;
+				tnCrudeColumn.SelectedImageIndex = IconExclude;
 			}
 
 			// add a node for each supported column attribute

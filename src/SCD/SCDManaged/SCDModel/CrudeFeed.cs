@@ -102,7 +102,7 @@ namespace SCDVisualization.SCDModel
 					case LabelOrderMixers:
 						
 						//mixer should be under crude mix
-						if(FeedTypeID == 0)
+						if(FeedTypeID == ColumnFeedSourceType_CrudeMix)
 						{
 							// ...for the mixer source names (crude feeds or column cuts)
 							childNode = new TreeNode("Mixer Feeds (" + MixerFeeds.Count.ToString() + ")");

@@ -147,7 +147,7 @@ namespace SCDVisualization.SCDModel
 		{
 			get
 			{
-				return 3;
+				return ColumnFeedSourceType_CrudeSplit;
 			}
 		}
 		// Special, generated Attribute access functions
@@ -161,10 +161,10 @@ namespace SCDVisualization.SCDModel
 			TreeNode tnFeed = new TreeNode(Name);
 			tnFeed.Tag = this;
 
-			if (ConfigState == 0)
+			if (ConfigState == SCDConfigExcluded)
 			{
-				tnFeed.ImageIndex = 1;
-				tnFeed.SelectedImageIndex = 1;
+				tnFeed.ImageIndex = IconExclude;
+				tnFeed.SelectedImageIndex = IconExclude;
 			}
 
 			// add a node for each supported Feed attribute
@@ -229,10 +229,10 @@ namespace SCDVisualization.SCDModel
             //by default, the charge feeds will have 1 child node
 			int numFeedChildren = 1; //for charge feed
 			string format = "G6";
-			if (numChildren > 4)
+			if (numChildren > NumTreeLabels)
 			{
 				// modify this now since we are creating the column cut
-				numFeedChildren = 4;
+				numFeedChildren = NumTreeLabels;
 			}
 			else if (numChildren < 0)
 			{

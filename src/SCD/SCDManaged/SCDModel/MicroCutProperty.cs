@@ -46,10 +46,10 @@ namespace SCDVisualization.SCDModel
 			TreeNode tnProperty = new TreeNode(Name);
 			tnProperty.Tag = this;
 
-			if (ConfigState == 0)
+			if (ConfigState == SCDConfigExcluded)
 			{
-				tnProperty.ImageIndex = 1;
-				tnProperty.SelectedImageIndex = 1;
+				tnProperty.ImageIndex = IconExclude;
+				tnProperty.SelectedImageIndex = IconExclude;
 			}
 
 			foreach (CMicroCut mc in PropValues)

@@ -248,7 +248,7 @@ namespace SCDVisualization.SCDModel
                     prodCut.EcpOffsetValue = vSet.SetValues[nCounter - 1];
                     prodCut.SibotValue = vSet.SetValues[nCounter - 2];
                     prodCut.SitopValue = vSet.SetValues[nCounter - 3];
-                    prodCut = (CSimulationProductCut)productCuts[index--];
+                    index--;
                 }
             }
         }
@@ -279,7 +279,7 @@ namespace SCDVisualization.SCDModel
                     _siFactors.SetValues[nCounter - 1] = prodCut.EcpOffsetValue;
                     _siFactors.SetValues[nCounter - 2] = prodCut.SibotValue;
                     _siFactors.SetValues[nCounter - 3] = prodCut.SitopValue;
-                    prodCut = (CSimulationProductCut)productCuts[index--];
+                    index--;
                 }
             }
         }

@@ -1,6 +1,5 @@
 using System;
 using System.Collections;
-using System.Linq;
 using SCDVisualization.SCDModel;
 
 namespace SCDVisualization.SCDAccess
@@ -168,9 +167,8 @@ namespace SCDVisualization.SCDAccess
 
         private CSimulationVariableSet CreateVariableSet(CVariableSet currentVariableSet)
         {
-            CSimulationVariableSet simulationVarSet = new CSimulationVariableSet
-                                                        {Name = currentVariableSet.Name, SetHandle = currentVariableSet.SetHandle, SetSize = currentVariableSet.SetSize};
-            return simulationVarSet;
+            return new CSimulationVariableSet
+                       {Name = currentVariableSet.Name, SetHandle = currentVariableSet.SetHandle, SetSize = currentVariableSet.SetSize};
         }
 
         private int GetEcpLowerLimit(double ecpValue)
@@ -729,7 +727,6 @@ namespace SCDVisualization.SCDAccess
             int errorCode = 1;
             int varCount = 0;
             int setHandle = 0;
-            int setSize = 0;
             string varSetName = null;
             string varName = null;
             string colName = null;
@@ -934,8 +931,7 @@ namespace SCDVisualization.SCDAccess
             _scdStatus.UpdateStatus(CSCDStatus.Status_ChartData);
             for (int dataCount = 0; dataCount < 100; dataCount++)
             {
-                var data = (double)dataCount;
-                ecpData[dataCount] = (data + 1)/EcpValueRound;
+                ecpData[dataCount] = (dataCount + 1)/EcpValueRound;
             }
             int errorCode = _scdAccess.GetTempCurveByCutName(productCutName, 100, ecpData, tempData);
             if (errorCode == 0)

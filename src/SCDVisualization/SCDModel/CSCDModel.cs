@@ -111,7 +111,6 @@ namespace SCDVisualization.SCDModel {
 
             // get scdDir Path
             int endofDir = scdFile.LastIndexOf(Path.DirectorySeparatorChar, scdFile.Length -1);
-            string scdFileName = scdFile.Substring(endofDir+1, scdFile.Length-(endofDir+1));
             string scdDirectory = scdFile.Substring(0, endofDir);
 
             retValue = _scdAccess.XSCDcreate(0, scdDirectory, scdDirectory, null);
@@ -180,19 +179,19 @@ namespace SCDVisualization.SCDModel {
 			if (scdObject is CChargeFeed) {
 				retValue = _scdComponentProcess.AddFeed((CChargeFeed) scdObject);
 				if (retValue == 0) {
-					_scdComponent.Feeds.Add((CChargeFeed) scdObject);
+					_scdComponent.Feeds.Add(scdObject);
 				}
 			}
 			else if (scdObject is CProperty) {
 				retValue = _scdComponentProcess.AddProperty((CProperty) scdObject);
 				if (retValue == 0) {
-					_scdComponent.Properties.Add((CProperty) scdObject);
+					_scdComponent.Properties.Add(scdObject);
 				}
 			}
 			else if (scdObject is CMCSlate) {
 				retValue = _scdComponentProcess.AddMCSlate((CMCSlate) scdObject);
 				if (retValue == 0) {
-					_scdComponent.MicroCutSlates.Add((CMCSlate) scdObject);
+					_scdComponent.MicroCutSlates.Add(scdObject);
 				}
 			}
 			else if (scdObject is CMicroCut) {
@@ -203,25 +202,25 @@ namespace SCDVisualization.SCDModel {
 			else if (scdObject is CAssay) {
 				retValue = _scdComponentProcess.AddAssay((CAssay) scdObject);
 				if (retValue == 0) {
-					_scdComponent.Assays.Add((CAssay) scdObject);
+					_scdComponent.Assays.Add(scdObject);
 				}
 			}
 			else if (scdObject is CBlender) {
 				retValue = _scdComponentProcess.AddBlender((CBlender) scdObject);
 				if (retValue == 0) {
-					_scdComponent.Blenders.Add((CBlender) scdObject);
+					_scdComponent.Blenders.Add(scdObject);
 				}
 			}
 			else if (scdObject is CCrudeColumn) {
 				retValue = _scdComponentProcess.AddCrudeColumn((CCrudeColumn) scdObject);
 				if (retValue == 0) {
-					_scdComponent.CrudeColumns.Add((CCrudeColumn) scdObject);
+					_scdComponent.CrudeColumns.Add(scdObject);
 				}
 			}
 			else if (scdObject is CSplitter) {
 				retValue = _scdComponentProcess.AddSplitter((CSplitter) scdObject);
 				if (retValue == 0) {
-					_scdComponent.Splitters.Add((CSplitter) scdObject);
+					_scdComponent.Splitters.Add(scdObject);
 				}
 			}
 			else if (scdObject is CFeed) {
@@ -373,7 +372,7 @@ namespace SCDVisualization.SCDModel {
 			if (maxIndex > 0) {
 				blendRules = new String[maxIndex + 1];
 				for (int i=0; i < maxIndex +1; i++) {
-					property.BlendRule = (int) i;
+					property.BlendRule = i;
 					blendRules[i]      = property.BlendRuleString;
 				}
 			}
@@ -390,7 +389,7 @@ namespace SCDVisualization.SCDModel {
 			if (maxIndex > 0) {
 				crudeTypes = new String[maxIndex + 1];
 				for (int i=-1; i < maxIndex; i++) {
-					feed.FeedTypeID = (int) i;
+					feed.FeedTypeID = i;
 					crudeTypes[i+1] = feed.FeedTypeID2String;
 				}
 			}

@@ -383,7 +383,7 @@ namespace SCDVisualization.SCDModel
 						childNode = new TreeNode(BlendRuleTreeLabel);
 
 						// Create the value node with a a label and a value.
-						childNode.Tag = this.BlendRuleString.ToString();
+						childNode.Tag = this.BlendRuleString;
 
 						// Create a copy leaf node with the label order.
 						valueNode = new TreeNode(childNode.Tag.ToString());
@@ -436,7 +436,7 @@ namespace SCDVisualization.SCDModel
 				{
 					case LabelOrderMinimumValue:
 						// Get a reference for the node for this list of labels.
-						childNode = tnProperty.Nodes[LabelOrderMinimumValue] as TreeNode;
+						childNode = tnProperty.Nodes[LabelOrderMinimumValue];
 						
 						// Create the value node with a label and a value.
 						childNode.Tag = this.minVal.ToString();
@@ -448,7 +448,7 @@ namespace SCDVisualization.SCDModel
 
 					case LabelOrderMaximumValue:
 						// Get a reference for the node for this list of labels.
-						childNode = tnProperty.Nodes[LabelOrderMaximumValue] as TreeNode;
+						childNode = tnProperty.Nodes[LabelOrderMaximumValue];
 
 						// Create the value node with a label and a value.
 						childNode.Tag = this.MaxVal.ToString();
@@ -460,7 +460,7 @@ namespace SCDVisualization.SCDModel
 
 					case LabelOrderBlendRule:
 						// Get a reference for the node for this list of labels.
-						childNode = tnProperty.Nodes[LabelOrderBlendRule] as TreeNode;
+						childNode = tnProperty.Nodes[LabelOrderBlendRule];
 
 						// Create the value node with a label and a value.
 						childNode.Tag = this.BlendRuleString;
@@ -472,7 +472,7 @@ namespace SCDVisualization.SCDModel
 
 					case LabelOrderAnalysisType:
 						// Get a reference for the node for this list of labels.
-						childNode = tnProperty.Nodes[LabelOrderAnalysisType] as TreeNode;
+						childNode = tnProperty.Nodes[LabelOrderAnalysisType];
 
 						// Create the value node with a label and a value.
 						childNode.Tag = this.IsAnalysisType.ToString();

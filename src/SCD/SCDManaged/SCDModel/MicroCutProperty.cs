@@ -55,7 +55,7 @@ namespace SCDVisualization.SCDModel
 			foreach (CMicroCut mc in PropValues)
 			{
 				TreeNode childNode = new TreeNode(mc.Name);
-				childNode.Tag = ((CMicroCut)mc).PropValue.ToString(format);
+				childNode.Tag = mc.PropValue.ToString(format);
 
 				TreeNode valueNode = new TreeNode(childNode.Tag.ToString());
 				

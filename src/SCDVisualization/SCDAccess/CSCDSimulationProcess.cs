@@ -941,7 +941,7 @@ namespace SCDVisualization.SCDAccess
             return errorCode;
         }
 
-        public int SyncSimualationToModel()
+        public int SyncSimulationToModel()
         { 
           return _scdAccess.XUpdateConfigInitialData();
         }

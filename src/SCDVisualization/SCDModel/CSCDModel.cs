@@ -510,7 +510,7 @@ namespace SCDVisualization.SCDModel {
         /// </summary>
         public int SyncSimulationToModel() {
 
-            return _scdSimulationProcess.SyncSimualationToModel();
+            return _scdSimulationProcess.SyncSimulationToModel();
         }
 
 		/// <summary>
@@ -815,13 +815,13 @@ namespace SCDVisualization.SCDModel {
             return retValue;
         }
 
-        public void UpdateFeedValue(string crudeColumn, string feedName, double tempValue) {
+        public void UpdateFeedValue(string crudeColumn, string feedName, double feedFlow) {
 			CSimulationComponent selectedObj = GetSelectedCrudeColumn(crudeColumn);
-            if (!Double.NaN.Equals(tempValue) && selectedObj != null) {
+            if (!Double.NaN.Equals(feedFlow) && selectedObj != null) {
 
                 foreach (CSimulationData feedValue in selectedObj.CrudeColumn.Feeds) {
                     if (feedValue.Name.Equals(feedName)) {   
-                        feedValue.DataValue = tempValue;
+                        feedValue.DataValue = feedFlow;
                         selectedObj.UpdateVariableSetFromFeedFlowData(feedName, selectedObj.CrudeColumn.Name + "FeedFlows");
 						this.Solve(selectedObj.CrudeColumn.Name);
                         return;
@@ -852,7 +852,7 @@ namespace SCDVisualization.SCDModel {
 			bool flag = false;
 			_scdView.InitializeGrid(_scdComponent.FlowBasis);
 
-            string[]	temp;
+            string[]	propertyNames;
 
 			if (simulationComponents != null && simulationComponents.Count > 0) {
 				int indexer         = 0;
@@ -872,24 +872,24 @@ namespace SCDVisualization.SCDModel {
 				}
 
 				if (flag) {
-				    temp = new string[properties.Count-1];
+				    propertyNames = new string[properties.Count-1];
 				}
 				else {
-				    temp = new string[properties.Count];
+				    propertyNames = new string[properties.Count];
 				}
 				foreach (CProperty tempProperty in properties) {
 					if (!tempProperty.Name.Equals(_scdSimulationProcess.SpgPropertyName)) {
-					    temp[indexer++] = tempProperty.Name;
+					    propertyNames[indexer++] = tempProperty.Name;
 					}
 				}
-				_scdView.LoadSimulationProperties(temp);
+				_scdView.LoadSimulationProperties(propertyNames);
 			}
         }
 
 
         private void UpdateAssaysView(ArrayList assays, ArrayList properties) {
 			bool flag = false;
-			int  tryProps = 0;
+			int  numTProperties = 0;
 			if (assays != null && assays.Count > 0) {
 				int indexer        = 0;
 				string[] assayNames = new string[assays.Count];
@@ -899,7 +899,7 @@ namespace SCDVisualization.SCDModel {
 				_scdView.LoadAssaysCrudes(assayNames);
             }
 
-			string[] temp;
+			string[] propertyNames;
 
 			if (properties != null && properties.Count > 0) {
 				int indexer         = 0;
@@ -907,21 +907,21 @@ namespace SCDVisualization.SCDModel {
 					CProperty tempProperty = (CProperty)properties[i];
 					if(tempProperty.Name.StartsWith("T") && tempProperty.Name.Length == 3) {
 						flag = true;
-						tryProps++;
+						numTProperties++;
 					}
 				}
 				if (flag) {
-				    temp = new string[properties.Count - tryProps];
+				    propertyNames = new string[properties.Count - numTProperties];
 				}
 				else {
-				    temp = new string[properties.Count];
+				    propertyNames = new string[properties.Count];
 				}
 				foreach (CProperty tempProperty in properties) {
 					if (!(tempProperty.Name.StartsWith("T") && tempProperty.Name.Length == 3)) {
-						temp[indexer++] = tempProperty.Name;
+						propertyNames[indexer++] = tempProperty.Name;
 					}
 				}
-				_scdView.LoadAssaysProperties(temp);
+				_scdView.LoadAssaysProperties(propertyNames);
 			}
         }
 

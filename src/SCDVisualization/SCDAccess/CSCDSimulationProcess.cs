@@ -931,7 +931,7 @@ namespace SCDVisualization.SCDAccess
             _scdStatus.UpdateStatus(CSCDStatus.Status_ChartData);
             for (int dataCount = 0; dataCount < 100; dataCount++)
             {
-                ecpData[dataCount] = (dataCount + 1)/EcpValueRound;
+                ecpData[dataCount] = (dataCount + 1)/100.0;
             }
             int errorCode = _scdAccess.GetTempCurveByCutName(productCutName, 100, ecpData, tempData);
             if (errorCode == 0)
